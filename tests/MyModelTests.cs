@@ -1,4 +1,3 @@
-using Main;
 using Xunit;
 
 namespace Main.Tests
