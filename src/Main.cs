@@ -250,7 +250,7 @@ namespace Main
 
             // First, define the behavior of the accessor methods.  
             MethodBuilder get0 = tb.DefineMethod(
-                "get",
+                "get_" + propName,
                 MethodAttributes.FamANDAssem |
                 MethodAttributes.Family |
                 MethodAttributes.SpecialName,
@@ -267,7 +267,7 @@ namespace Main
             // Assembly (value 3) makes the setter internal to the dynamic assembly. The getter's
             // FamANDAssem | Family is 2 | 4 = 6, which equals Public.
             MethodBuilder set0 = tb.DefineMethod(
-               "set",
+               "set_" + propName,
                MethodAttributes.Assembly |
                MethodAttributes.SpecialName,
                null,

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace Main.Tests
@@ -12,6 +14,12 @@ namespace Main.Tests
 
             Assert.Equal("Robin", ReadPublic(data, "FirstName"));
             Assert.Equal("Sample", ReadPublic(data, "LastName"));
+
+            // Both properties' accessors share a signature, so a shared name would make the
+            // .NET Framework loader reject the type.
+            var names = data.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public |
+                BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Select(m => m.Name).ToList();
+            Assert.Equal(names.Count, names.Distinct().Count());
         }
 
         // WPF binding reads the property through its public getter.
