@@ -249,24 +249,22 @@ namespace Main
                 propName, System.Reflection.PropertyAttributes.None, typeof(propType), new Type[] { });
 
             // First, define the behavior of the accessor methods.  
-            MethodBuilder get0 = tb.DefineMethod(
+            MethodBuilder getMethod = tb.DefineMethod(
                 "get_" + propName,
-                MethodAttributes.FamANDAssem |
-                MethodAttributes.Family |
+                MethodAttributes.Public |
                 MethodAttributes.SpecialName,
                 typeof(propType),
                 Type.EmptyTypes);
 
             // Intermediate Language stuff...  
-            ILGenerator il = get0.GetILGenerator();
+            ILGenerator il = getMethod.GetILGenerator();
             // The accessor is an instance method, so argument 0 is the object whose field is read.
             il.Emit(OpCodes.Ldarg_0);
             il.Emit(OpCodes.Ldfld, field);
             il.Emit(OpCodes.Ret);
 
-            // Assembly (value 3) makes the setter internal to the dynamic assembly. The getter's
-            // FamANDAssem | Family is 2 | 4 = 6, which equals Public.
-            MethodBuilder set0 = tb.DefineMethod(
+            // Assembly makes the setter internal to the dynamic assembly, while the getter is public.
+            MethodBuilder setMethod = tb.DefineMethod(
                "set_" + propName,
                MethodAttributes.Assembly |
                MethodAttributes.SpecialName,
@@ -274,7 +272,7 @@ namespace Main
                new Type[] { typeof(propType) });
 
             // Again some Intermediate Language stuff...  
-            il = set0.GetILGenerator();
+            il = setMethod.GetILGenerator();
             // Argument 1 is the new value, stored into the field of argument 0.
             il.Emit(OpCodes.Ldarg_0);
             il.Emit(OpCodes.Ldarg_1);
@@ -283,9 +281,9 @@ namespace Main
 
             // last, we must map the two methods created above to our PropertyBuilder to   
             // their corresponding behaviors, "get" and "set" respectively.   
-            property.SetGetMethod(get0);
+            property.SetGetMethod(getMethod);
             // Without these mappings the accessor methods exist but are not tied to the property.
-            property.SetSetMethod(set0);
+            property.SetSetMethod(setMethod);
         }
     }
 }
