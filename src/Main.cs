@@ -132,19 +132,19 @@ namespace Main
         /// another class are skipped. Returns null when no type matches, or when loading, type
         /// enumeration or construction throws.
         /// </summary>
-        private UserControl LoadUserControlPlugin(string plguinRelativePath)
+        private UserControl LoadUserControlPlugin(string pluginPath)
         {
             UserControl ucRes = null;
 
             try
             {   
-                Assembly assem = Assembly.LoadFile(plguinRelativePath);
+                Assembly assem = Assembly.LoadFile(pluginPath);
                 Type[] types = assem.GetTypes();
-                foreach (Type T in types)
+                foreach (Type type in types)
                 {
-                    if (T.BaseType == typeof(UserControl))
+                    if (type.BaseType == typeof(UserControl))
                     {
-                        ucRes = Activator.CreateInstance(T) as UserControl;
+                        ucRes = Activator.CreateInstance(type) as UserControl;
                         break;
                     }
                 }
@@ -197,20 +197,20 @@ namespace Main
 
 
             // Get the type, we can have multiple types here; even inside the list
-            Type plginDataType = tyBuilder.CreateType();
+            Type pluginDataType = tyBuilder.CreateType();
 
             // Create a new instane of our dynamically created type
-            object plginData = Activator.CreateInstance(plginDataType);
+            object pluginData = Activator.CreateInstance(pluginDataType);
 
             // Initialize the properties
-            plginDataType.GetProperty("FirstName").SetValue(plginData, "Robin", null);
+            pluginDataType.GetProperty("FirstName").SetValue(pluginData, "Robin", null);
             // The type exists only at runtime, so its properties can only be set through
             // reflection.
-            plginDataType.GetProperty("LastName").SetValue(plginData, "Sample", null);
+            pluginDataType.GetProperty("LastName").SetValue(pluginData, "Sample", null);
 
             // Now, when we pass this object to our Plugin UI/Image Viewer, it should bind to these values
 
-            return plginData;
+            return pluginData;
 
         }
 
