@@ -44,11 +44,11 @@ namespace Main
         public void LoadPlugins()
         {
             string name = "UI";
-            LoadPluginA(name);
+            LoadUIPlugin(name);
             _lstPlugins.Add(name);
 
             name = "Image";
-            LoadPluginB(name);
+            LoadImagePlugin(name);
             _lstPlugins.Add(name);
         }
 
@@ -74,7 +74,7 @@ namespace Main
             return _dictPluginData[name];
         }
 
-        public void LoadPluginA(string name)
+        public void LoadUIPlugin(string name)
         {
             object objData = null;
             UserControl ucPlugin = null;
@@ -97,7 +97,7 @@ namespace Main
             _dictUserControl.Add(name, ucPlugin);
         }
 
-        public void LoadPluginB(string name)
+        public void LoadImagePlugin(string name)
         {
             UserControl ucPlugin = null;
             // objData stays null, so selecting this plug-in sets a null DataContext.

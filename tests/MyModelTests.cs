@@ -9,7 +9,7 @@ namespace Main.Tests
         [Fact]
         public void PluginDataReadsRobinSampleThroughPublicGetters()
         {
-            // As Mainframe.LoadPluginA builds the data for the "UI" plug-in.
+            // As Mainframe.LoadUIPlugin builds the data for the "UI" plug-in.
             object data = new MyModel().InitializePluginData();
 
             Assert.Equal("Robin", ReadPublic(data, "FirstName"));
