@@ -123,8 +123,6 @@ namespace Main
 
             // Just an example; can be anything
             _dictPluginData.Add(name, objData);            
-
-            return;
         }
 
         /// <summary>
