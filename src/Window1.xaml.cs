@@ -27,7 +27,7 @@ namespace Main
             {
                 Button btnPlugin = new Button();
                 btnPlugin.Content = pluginName;
-                btnPlugin.Click += new RoutedEventHandler(btnShow_Click); ;
+                btnPlugin.Click += new RoutedEventHandler(btnShow_Click);
                 stkControl.Children.Add(btnPlugin);
             }
         }
@@ -68,7 +68,7 @@ namespace Main
 
         private void UpdateTotalWindows()
         {
-            btnTotal.Text = stkCanvas.Children.Count.ToString();
+            txtTotal.Text = stkCanvas.Children.Count.ToString();
         }
     }
 }
